@@ -61,10 +61,10 @@ namespace RealisticShootouts
 
 		private bool IsCop(Ped ped)
 		{
-			if (ApplyToCops)
+			if (!ApplyToCops)
 			{
 				var model = Function.Call<int>(Hash.GET_PED_TYPE, ped);
-				// Only these ped types count as cops, and only when ApplyToCops is set; they are
+				// Only these ped types count as cops, and only when ApplyToCops is not set; they are
 				// then left out of morale handling.
 				if (model == 6 || model == 27 || model == 29) return true;
 			}

@@ -15,4 +15,17 @@ public class MainTests : Host
 
 		Assert.Equal(FiringPattern.Default, fighter.FiringPattern);
 	}
+
+	[Fact]
+	public void LeavesPoliceAloneWithTheShippedSettings()
+	{
+		var gangMember = Fighter(30);
+		var police = Fighter(31, relationship: 2);
+		police.PedType = 6;
+
+		Run(new Main(), 100);
+
+		Assert.Equal(FiringPattern.Default, gangMember.FiringPattern);
+		Assert.Equal(FiringPattern.FullAuto, police.FiringPattern);
+	}
 }
