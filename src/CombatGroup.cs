@@ -92,9 +92,7 @@ namespace RealisticShootouts
 						var visible = Function.Call<bool>(Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY, combatant.Ped, casualty.Ped);
 						if (visible)
 						{
-							// Fleeing allies cost morale twice: once from the raw value and once
-							// as a penalty.
-							combatant.Morale -= Combatant.FlightPenalty;
+							// A fleeing ally in sight costs the flight penalty, as a casualty does.
 							combatant.Penalty += Combatant.FlightPenalty;
 						}
 					}
