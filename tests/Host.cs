@@ -24,6 +24,7 @@ public abstract class Host
 		Weapon.TimeBetweenShots[WeaponHash.Pistol] = 0.3f;
 		Player.Weapons.Current.Hash = WeaponHash.Pistol;
 		Game.Player.Character = Player;
+		Game.GameTime += 1000;
 	}
 
 	/// <summary>A ped of the relationship group fighting the player, far enough that no bullet near it is near the player.</summary>
