@@ -120,7 +120,7 @@ namespace GTA
 		public string LastSpeech { get; private set; }
 
 		public bool IsInCombat => Target != null;
-		public bool IsInCombatAgainst(Ped target) => Target != null && Target == target;
+		public bool IsInCombatAgainst(Ped target) => IsInCombat && Target == target;
 		public bool Exists() => !deleted;
 		public void Delete() => deleted = true;
 
@@ -194,8 +194,6 @@ namespace GTA.UI
 
 namespace GTA.Native
 {
-	using System.Linq;
-
 	public enum Hash
 	{
 		GET_WEAPON_TIME_BETWEEN_SHOTS,
