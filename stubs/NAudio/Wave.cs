@@ -7,7 +7,7 @@ using System.IO;
 
 namespace NAudio.Wave
 {
-	public enum PlaybackState { Stopped, Playing, Paused }
+	public enum PlaybackState { Stopped, Playing }
 
 	public class StoppedEventArgs : EventArgs { }
 
@@ -17,8 +17,9 @@ namespace NAudio.Wave
 
 		public AudioFileReader(string fileName)
 		{
-			FileName = Path.GetFileName(fileName.Replace('\\', Path.DirectorySeparatorChar));
-			stream = File.OpenRead(fileName.Replace('\\', Path.DirectorySeparatorChar));
+			var path = fileName.Replace('\\', Path.DirectorySeparatorChar);
+			FileName = Path.GetFileName(path);
+			stream = File.OpenRead(path);
 		}
 
 		public string FileName { get; }

@@ -87,7 +87,7 @@ namespace GTA
 	public enum FiringPattern { Default, FullAuto }
 	public enum SpeechModifier { Force }
 	public enum CameraShake { SmallExplosion }
-	public enum WeaponHash { Unarmed, Pistol, AssaultRifle }
+	public enum WeaponHash { Unarmed, Pistol }
 
 	public class Ped
 	{
