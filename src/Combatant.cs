@@ -53,10 +53,10 @@ namespace RealisticShootouts
 		public bool IsInjured { get; set; }
 		public float Penalty { get; set; }
 		/// <summary>
-		/// Each read builds a new Random seeded from the clock, so calls within the same tick can
-		/// return the same value.
+		/// One generator serves every fighter, so those enlisted or hit in the same tick still
+		/// draw values of their own.
 		/// </summary>
-		private static Random Random { get => new Random(); }
+		private static Random Random { get; } = new Random();
 		private Ped Player { get => Game.Player.Character; }
 		private Ped Target
 		{
