@@ -63,10 +63,10 @@ namespace RealisticShootouts
 		{
 			if (!ApplyToCops)
 			{
-				var model = Function.Call<int>(Hash.GET_PED_TYPE, ped);
+				var pedType = Function.Call<int>(Hash.GET_PED_TYPE, ped);
 				// Only these ped types count as cops, and only when ApplyToCops is not set; they are
 				// then left out of morale handling.
-				if (model == 6 || model == 27 || model == 29) return true;
+				if (pedType == 6 || pedType == 27 || pedType == 29) return true;
 			}
 			return false;
 		}
