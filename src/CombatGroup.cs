@@ -79,17 +79,17 @@ namespace RealisticShootouts
 
 		private void CheckFlights()
 		{
-			var casualties = Combatants.Where(c => c.IsFleeing);
-			if (casualties.Any())
+			var fugitives = Combatants.Where(c => c.IsFleeing);
+			if (fugitives.Any())
 			{
 				var active = Combatants.Where(c => c.IsActive);
 
-				foreach (var casualty in casualties)
+				foreach (var fugitive in fugitives)
 				{
 
 					foreach (var combatant in active)
 					{
-						var visible = Function.Call<bool>(Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY, combatant.Ped, casualty.Ped);
+						var visible = Function.Call<bool>(Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY, combatant.Ped, fugitive.Ped);
 						if (visible)
 						{
 							// A fleeing ally in sight costs the flight penalty, as a casualty does.
@@ -98,7 +98,7 @@ namespace RealisticShootouts
 					}
 				}
 
-				Fled += casualties.Count();
+				Fled += fugitives.Count();
 			}
 		}
 	}
