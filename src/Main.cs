@@ -43,7 +43,7 @@ namespace RealisticShootouts
 					var combatGroup = group.Value;
 					if (combatGroup.Combatants.Any())
 					{
-						group.Value.Update();
+						combatGroup.Update();
 						continue;
 					}
 
