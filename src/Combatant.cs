@@ -72,15 +72,13 @@ namespace RealisticShootouts
 		private bool Supressed()
 		{
 			var position = Ped.Position;
-			var supressed = Function.Call<bool>(Hash.IS_BULLET_IN_AREA, position.X, position.Y, position.Z, SUPPRESSION_RADIUS, true);
-			return supressed;
+			return Function.Call<bool>(Hash.IS_BULLET_IN_AREA, position.X, position.Y, position.Z, SUPPRESSION_RADIUS, true);
 		}
 
 		private bool TakingFire()
 		{
 			var position = Ped.Position;
-			var supressed = Function.Call<bool>(Hash.IS_BULLET_IN_AREA, position.X, position.Y, position.Z, TAKING_FIRE_RADIUS, true);
-			return supressed;
+			return Function.Call<bool>(Hash.IS_BULLET_IN_AREA, position.X, position.Y, position.Z, TAKING_FIRE_RADIUS, true);
 		}
 
         public Combatant(Ped ped, CombatGroup group)

@@ -42,8 +42,7 @@ namespace RealisticShootouts
 			get
 			{
 				var position = Game.Player.Character.Position;
-				var supressed = Function.Call<bool>(Hash.IS_BULLET_IN_AREA, position.X, position.Y, position.Z, supressionRadius, false);
-				return supressed;
+				return Function.Call<bool>(Hash.IS_BULLET_IN_AREA, position.X, position.Y, position.Z, supressionRadius, false);
 			}
 		}
 
